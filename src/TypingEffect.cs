@@ -1,0 +1,61 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using TMPro;
+/// <summary>
+/// Types out the text the component starts with, and types again when something else changes the
+/// text.
+/// </summary>
+public class TypingEffect : MonoBehaviour
+{
+    public TMP_Text textMeshPro;
+    public float typingSpeed = 0.1f;
+    bool running;
+
+
+    string fullText, oldText;
+
+    void Start()
+    {
+
+        // Get the original text
+        fullText = textMeshPro.text;
+        oldText = fullText;
+        textMeshPro.text = string.Empty; // Clear the text
+        StartCoroutine(TypeText());
+    }
+
+    void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.JoystickButton1) && running == true)
+        {
+            // A new call to the enumerator is not the running coroutine, so the first typing goes
+            // on alongside the restart.
+            StopCoroutine(TypeText());
+            textMeshPro.text = "";
+            fullText = textMeshPro.text;
+            oldText = textMeshPro.text;
+            StartCoroutine(TypeText());
+        }
+        // After typing has finished, a press types again only if the text has been changed from
+        // outside.
+        if (Input.GetKeyDown(KeyCode.JoystickButton1) && running == false && oldText != textMeshPro.text)
+        {
+            fullText = textMeshPro.text;
+            oldText = textMeshPro.text;
+            textMeshPro.text = "";
+            StartCoroutine(TypeText());
+        }
+    }
+
+    IEnumerator TypeText()
+    {
+        running = true;
+        foreach (char c in fullText)
+        {
+            textMeshPro.text += c;
+            yield return new WaitForSeconds(typingSpeed);
+        }
+        running = false;
+    }
+}
