@@ -14,6 +14,7 @@ public class TypingEffect : MonoBehaviour
 
 
     string fullText, oldText;
+    Coroutine typing;
 
     void Start()
     {
@@ -22,20 +23,19 @@ public class TypingEffect : MonoBehaviour
         fullText = textMeshPro.text;
         oldText = fullText;
         textMeshPro.text = string.Empty; // Clear the text
-        StartCoroutine(TypeText());
+        typing = StartCoroutine(TypeText());
     }
 
     void Update()
     {
         if (Input.GetKeyDown(KeyCode.JoystickButton1) && running == true)
         {
-            // A new call to the enumerator is not the running coroutine, so the first typing goes
-            // on alongside the restart.
-            StopCoroutine(TypeText());
+            // Stops the running typing, so the label stays cleared.
+            StopCoroutine(typing);
             textMeshPro.text = "";
             fullText = textMeshPro.text;
             oldText = textMeshPro.text;
-            StartCoroutine(TypeText());
+            typing = StartCoroutine(TypeText());
         }
         // After typing has finished, a press types again only if the text has been changed from
         // outside.
@@ -44,7 +44,7 @@ public class TypingEffect : MonoBehaviour
             fullText = textMeshPro.text;
             oldText = textMeshPro.text;
             textMeshPro.text = "";
-            StartCoroutine(TypeText());
+            typing = StartCoroutine(TypeText());
         }
     }
 
