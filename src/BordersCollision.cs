@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// On entering a trigger tagged Bounds, shows a warning canvas for 6 seconds and turns toward the
-/// point away from the starting position.
+/// On entering a trigger tagged Bounds, shows a warning canvas for 6 seconds and turns back toward
+/// the starting position.
 /// </summary>
 public class BordersCollision : MonoBehaviour
 {
@@ -35,9 +35,9 @@ public class BordersCollision : MonoBehaviour
 
     private IEnumerator RotateTowardsInitialPosition()
     {   
-        // Points from the start position to the current one, i.e. further outward, not back home.
+        // Points from the current position back to the start.
         // If the object is at its start the vector is zero and LookRotation fails.
-        Vector3 direction = (transform.position - initialPosition).normalized;
+        Vector3 direction = (initialPosition - transform.position).normalized;
         Quaternion lookRotation = Quaternion.LookRotation(direction);
         
         // Slerp by a frame fraction slows as it closes in, so this 0.01-degree cutoff ends the
