@@ -278,13 +278,13 @@ public class SharkTrackerCounter : MonoBehaviour
         }
 
         /// <summary>
-        /// Also reached whenever a counter changes after completion, which would write another row.
+        /// Ends the task once; changes of a counter after that write no more rows.
         /// </summary>
         private void CheckIfEnd()
         {
         // Ends the task after tracking all correctly
 
-            if (BlackTipCounter >= 2 && WhaleSharkCounter >= 2 && HammerheadCounter >= 1 && BronzeSharkCounter >= 1)
+            if (!IsFinished && BlackTipCounter >= 2 && WhaleSharkCounter >= 2 && HammerheadCounter >= 1 && BronzeSharkCounter >= 1)
             {
                 // Extra catches above target; e.g. 3,2,1,2 gives 1+0+0+1 = 2.
                 additional = (BlackTipCounter - 2) + (WhaleSharkCounter - 2) + (HammerheadCounter - 1) + (BronzeSharkCounter - 1);

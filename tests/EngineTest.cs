@@ -19,7 +19,7 @@ public abstract class EngineTest
     protected static GameObject Obj(string name, GameObject parent = null, bool active = true, string tag = "Untagged")
     {
         var o = new GameObject(name) { tag = tag };
-        if (parent != null) o.transform.SetParent(parent.transform);
+        if (parent != null) { o.transform.SetParent(parent.transform); o.transform.localPosition = Vector3.zero; }
         o.SetActive(active);
         return o;
     }
