@@ -159,9 +159,7 @@ public class QnA : MonoBehaviour
                     if (answer1.text == true_false[answer_counter - 1])
                     {
                        
-                        // Logs the label that appears on option one in the first layout rather
-                        // than the text the panel actually shows.
-                        CreateText(firstquestionary.text,"Verdadeiro",true);
+                        CreateText(firstquestionary.text,answer1.text,true);
 
                         correctSound.Play();
                         panelImage.color = Color.green;
@@ -170,7 +168,7 @@ public class QnA : MonoBehaviour
                     else
                     {
                        
-                        CreateText(firstquestionary.text,"Verdadeiro",false);
+                        CreateText(firstquestionary.text,answer1.text,false);
 
                         StartCoroutine(PlaySound());
                         panelImage.color = Color.red;
@@ -185,7 +183,7 @@ public class QnA : MonoBehaviour
                     if (answer1.text == answers3[answer_counter - 1])
                     {
                       
-                        CreateText(firstquestionary.text,"Sim",true);
+                        CreateText(firstquestionary.text,answer1.text,true);
                         panelImage.color = Color.green;
                         correctSound.Play();
                       
@@ -193,7 +191,7 @@ public class QnA : MonoBehaviour
                     }
                     else
                     {
-                        CreateText(firstquestionary.text,"Sim",false);
+                        CreateText(firstquestionary.text,answer1.text,false);
 
                         panelImage.color = Color.red;
                         StartCoroutine(PlaySound());
@@ -237,9 +235,7 @@ public class QnA : MonoBehaviour
                     if (answer2.text == true_false[answer_counter - 1])
                     {
                       
-                        // Logs the label that appears on option two in the first layout rather
-                        // than the text the panel actually shows.
-                        CreateText(firstquestionary.text,"Falso",true);
+                        CreateText(firstquestionary.text,answer2.text,true);
 
                         correctSound.Play();
                         panelImage.color = Color.green;
@@ -248,7 +244,7 @@ public class QnA : MonoBehaviour
                     }
                     else
                     {
-                        CreateText(firstquestionary.text,"Falso",false);
+                        CreateText(firstquestionary.text,answer2.text,false);
 
                         panelImage.color = Color.red;
                          
@@ -260,7 +256,7 @@ public class QnA : MonoBehaviour
                 {
                     if (answer2.text == answers3[answer_counter - 1])
                     {
-                        CreateText(firstquestionary.text,"Não",true);
+                        CreateText(firstquestionary.text,answer2.text,true);
 
                         correctSound.Play();
                         panelImage.color = Color.green;                      
@@ -268,7 +264,7 @@ public class QnA : MonoBehaviour
                     }
                     else
                     {
-                        CreateText(firstquestionary.text, "Não",false);
+                        CreateText(firstquestionary.text,answer2.text,false);
                         StartCoroutine(PlaySound());
                         panelImage.color = Color.red;
                         wrong_answers++;
