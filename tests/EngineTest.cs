@@ -5,8 +5,10 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>Each test starts from an empty world whose data folder is a fresh temporary one.</summary>
-public abstract class EngineTest
+public abstract class EngineTest : System.IDisposable
 {
+    public void Dispose() => Directory.Delete(Application.dataPath, true);
+
     protected EngineTest()
     {
         Engine.Reset();
