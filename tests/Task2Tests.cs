@@ -184,6 +184,95 @@ public class Task2Tests : EngineTest
     }
 
     [Fact]
+    public void NearBoatPicksUpToNSharksWithoutATrackingCameraAfterTaskOne()
+    {
+        var near = Add<NearBoat>("Near boat");
+        near.endCanvas = Add<Canvas>("End task 1", active: false);
+        near.boat = Obj("Boat");
+        near.player = Obj("Diver-Player");
+        near.player.transform.position = new Vector3(0, 0, 29);
+        near.nearBoat = Add<Canvas>("Boat prompt", active: false);
+        near.trackingCanvas = Add<Canvas>("Tracking");
+        near.radar = Obj("Radar");
+        near.numberOfSharks = 2;
+        var sharks = new[] { "BlackTip", "WhaleShark", "Hammerhead", "Sketchfab_model", "BronzeShark" }.Select(name =>
+        {
+            var shark = Obj(name, tag: "Shark");
+            Net(shark, active: false);
+            Add<Light>("Light", Obj("TrackingDeviceLeft", shark));
+            return shark;
+        }).ToArray();
+        Obj("TrackingCamera", sharks[4]);
+        Engine.Step();
+        Assert.False(near.radar.activeSelf);
+        Assert.False(near.nearBoat.gameObject.activeSelf);
+        near.endCanvas.gameObject.SetActive(true);
+        near.player.transform.position = new Vector3(0, 0, 31);
+        Engine.Step();
+        Assert.False(near.nearBoat.gameObject.activeSelf);
+        near.player.transform.position = new Vector3(0, 0, 29);
+        Engine.Step();
+        Assert.True(near.nearBoat.gameObject.activeSelf);
+        Assert.False(near.trackingCanvas.gameObject.activeSelf);
+        Engine.Press(KeyCode.Keypad3);
+        Engine.Step();
+        var chosen = sharks.Where(s => s.transform.Find("Net").gameObject.activeSelf).ToArray();
+        Assert.Equal(2, chosen.Length);
+        Assert.All(chosen, s => Assert.Contains(s, sharks.Take(3)));
+        Assert.All(sharks, s => Assert.Equal(chosen.Contains(s) ? Color.red : Color.white, s.GetComponentInChildren<Light>().color));
+        Assert.True(near.radar.activeSelf);
+        Assert.False(near.nearBoat.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void Task2ShowsTheRulesThenTheQuizAndCompletesTheRowWhenAllAreFreed()
+    {
+        File.WriteAllText(Data("Task2/Task2_Results.csv"), "ID,x\n1,0,0,0,");
+        var shark = Obj("BlackTip", tag: "Shark");
+        shark.transform.position = new Vector3(0, 0, 29);
+        Net(shark);
+        var light = Add<Light>("Light", Obj("TrackingDevice", shark));
+        var trashCamera = Add<Camera>("TrashCamera", shark, active: false);
+        var radar = Obj("Radar", active: false);
+        var marker = Add<RadarObjectMovement>("Radar marker", Obj("Markers", radar));
+        marker.gameObject.AddComponent<SpriteRenderer>();
+        marker.objectToFollow = shark.transform.Find("Net").gameObject;
+        var task = radar.AddComponent<Task2>();
+        task.player = Obj("Diver-Player");
+        task.help = Add<Canvas>("Help", active: false);
+        task.main = Obj("Main Camera", tag: "MainCamera").AddComponent<Camera>();
+        task.counter = Add<Canvas>("Counter");
+        task.endtaskPanel = Add<Canvas>("End panel", active: false);
+        task.sharkWNFin = Obj("Shark with net", active: false);
+        task.rules = Obj("Rules", active: false);
+        var quiz = Quiz(0, radar);
+        task.qna = quiz.gameObject.AddComponent<Canvas>();
+        radar.SetActive(true);
+        Engine.Step();
+        Assert.True(task.help.gameObject.activeSelf);
+        Assert.False(task.counter.gameObject.activeSelf);
+        Engine.Press(KeyCode.JoystickButton1);
+        Engine.Run(7.9f);
+        Assert.True(trashCamera.gameObject.activeSelf);
+        Assert.True(task.rules.activeSelf);
+        Assert.False(quiz.gameObject.activeSelf);
+        Engine.Run(0.2f);
+        Assert.False(task.rules.activeSelf);
+        Assert.True(quiz.gameObject.activeSelf);
+        Assert.Equal("Net", task.fishNetOrHook.name);
+        quiz.done = true;
+        quiz.gameObject.SetActive(false);
+        Engine.Step();
+        Assert.False(quiz.done);
+        Assert.True(task.main.gameObject.activeSelf);
+        Assert.Equal(Color.green, light.color);
+        Assert.True(marker.quiz_Done);
+        Engine.Step();
+        Assert.True(task.endtaskPanel.gameObject.activeSelf);
+        Assert.Matches(@"^1,0,0,0,00:00:\d\d\.\d+$", File.ReadAllLines(Data("Task2/Task2_Results.csv"))[1]);
+    }
+
+    [Fact]
     public void NearBoatTask2AndQuizFreeThreeSharksAndWriteTheResultsRow()
     {
         Obj("Main Camera", tag: "MainCamera").AddComponent<Camera>();
