@@ -64,7 +64,6 @@ namespace UnityEngine
     {
         internal string scene;
         public bool allowSceneActivation { get; set; } = true;
-        public bool isDone { get; internal set; }
     }
 
     public static class Cursor { }
@@ -205,13 +204,11 @@ namespace UnityEngine
         public readonly Collider collider;
         internal Collision(Collider other) { collider = other; }
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
     }
 
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public float distance { get; internal set; }
     }
 
     public static class Physics
@@ -238,7 +235,7 @@ namespace UnityEngine
                     far = MathF.Min(far, MathF.Max(t1, t2));
                     miss = near > far;
                 }
-                if (!miss && near <= best) { best = near; hit = new RaycastHit { collider = c, distance = near }; }
+                if (!miss && near <= best) { best = near; hit = new RaycastHit { collider = c }; }
             }
             return hit.collider != null;
         }

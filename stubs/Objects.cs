@@ -139,7 +139,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartRoutine(this, routine);
         public void StopCoroutine(IEnumerator routine) => Engine.StopRoutines(r => r.owner == this && r.body == routine);
         public void StopCoroutine(Coroutine routine) => Engine.StopRoutines(r => r == routine);
-        public void StopAllCoroutines() => Engine.StopRoutines(r => r.owner == this);
         public void Invoke(string methodName, float time) => Engine.invokes.Add((this, methodName, Engine.now + time));
         public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
     }
@@ -196,8 +195,6 @@ namespace UnityEngine
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;
-        public int childCount => children.Count;
-        public Transform GetChild(int i) => children[i];
 
         // Direct children only, inactive ones too.
         public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);

@@ -49,7 +49,6 @@ namespace UnityEngine.SceneManagement
             foreach (var op in loading.Where(o => o.allowSceneActivation).ToList())
             {
                 loading.Remove(op);
-                op.isDone = true;
                 active = new Scene { name = op.scene };
                 Debug.Log($"Scene \"{op.scene}\" became active");
             }
