@@ -80,6 +80,22 @@ public class Task2Tests : EngineTest
         return (quiz, task);
     }
 
+    /// <summary>Task2 on the radar object, with its canvases and the quiz it hands the net to.</summary>
+    static QnA Task2On(GameObject radar, GameObject player, Camera main)
+    {
+        var task = radar.AddComponent<Task2>();
+        task.player = player;
+        task.main = main;
+        task.help = Add<Canvas>("Help", active: false);
+        task.counter = Add<Canvas>("Counter");
+        task.endtaskPanel = Add<Canvas>("End panel", active: false);
+        task.sharkWNFin = Obj("Shark with net", active: false);
+        task.rules = Obj("Rules", active: false);
+        var quiz = Quiz(0, radar);
+        task.qna = quiz.gameObject.AddComponent<Canvas>();
+        return quiz;
+    }
+
     static string Log() => File.ReadAllText(Data("Task2/Task2Quiz/Task2Quiz_0.txt"));
 
     [Fact]
@@ -237,16 +253,8 @@ public class Task2Tests : EngineTest
         var marker = Add<RadarObjectMovement>("Radar marker", Obj("Markers", radar));
         marker.gameObject.AddComponent<SpriteRenderer>();
         marker.objectToFollow = shark.transform.Find("Net").gameObject;
-        var task = radar.AddComponent<Task2>();
-        task.player = Obj("Diver-Player");
-        task.help = Add<Canvas>("Help", active: false);
-        task.main = Obj("Main Camera", tag: "MainCamera").AddComponent<Camera>();
-        task.counter = Add<Canvas>("Counter");
-        task.endtaskPanel = Add<Canvas>("End panel", active: false);
-        task.sharkWNFin = Obj("Shark with net", active: false);
-        task.rules = Obj("Rules", active: false);
-        var quiz = Quiz(0, radar);
-        task.qna = quiz.gameObject.AddComponent<Canvas>();
+        var quiz = Task2On(radar, Obj("Diver-Player"), Obj("Main Camera", tag: "MainCamera").AddComponent<Camera>());
+        var task = radar.GetComponent<Task2>();
         radar.SetActive(true);
         Engine.Step();
         Assert.True(task.help.gameObject.activeSelf);
@@ -285,16 +293,8 @@ public class Task2Tests : EngineTest
         near.nearBoat = Add<Canvas>("Boat prompt", active: false);
         near.trackingCanvas = Add<Canvas>("Tracking");
         var radar = near.radar = Obj("Radar");
-        var task = radar.AddComponent<Task2>();
-        task.player = player;
-        task.help = Add<Canvas>("Help", active: false);
-        task.main = Camera.main;
-        task.counter = Add<Canvas>("Counter");
-        task.endtaskPanel = Add<Canvas>("End panel", active: false);
-        task.sharkWNFin = Obj("Shark with net", active: false);
-        task.rules = Obj("Rules", active: false);
-        var quiz = Quiz(0, radar);
-        task.qna = quiz.gameObject.AddComponent<Canvas>();
+        var quiz = Task2On(radar, player, Camera.main);
+        var task = radar.GetComponent<Task2>();
         var markers = Obj("Markers", radar);
         var sharks = new[] { "BlackTip", "Hammerhead", "WhaleShark", "BronzeShark" }.Select((species, i) =>
         {
