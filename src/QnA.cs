@@ -247,7 +247,7 @@ public class QnA : MonoBehaviour
                         CreateText(firstquestionary.text,answer2.text,false);
 
                         panelImage.color = Color.red;
-                         
+                        StartCoroutine(PlaySound());
                         wrong_answers++;
                         right_c_answers = 0;
                     }

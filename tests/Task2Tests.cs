@@ -151,7 +151,9 @@ public class Task2Tests : EngineTest
             Engine.Reset();
             var (quiz, _) = QuizAlone(version);
             string question = quiz.firstquestionary.text;
+            if (quiz.answer2.text == Right[question]) (quiz.answer1.text, quiz.answer2.text) = (quiz.answer2.text, quiz.answer1.text);
             string wrong = Answer(quiz, false);
+            Assert.Equal(new[] { "miss", "cheer" }, quiz.missSound.played.Select(c => c.name));
             string log = Log();
             Assert.Contains($"{question} / {wrong} / False\n", log);
             Assert.DoesNotContain($"{question} / {Right[question]} / False", log);
