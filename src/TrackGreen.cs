@@ -62,7 +62,8 @@ public class TrackGreen : MonoBehaviour
 
     private void OnCollisionExit(Collision collision)
     {
-        // Any exit clears the flag, even from a non-shark collider.
-        isInCollision = false;
+        // Only a shark leaving clears the flag.
+        if (collision.gameObject.CompareTag("Shark"))
+            isInCollision = false;
     }
 }

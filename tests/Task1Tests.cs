@@ -242,6 +242,12 @@ public class Task1Tests : EngineTest
         Engine.Step();
         Assert.Equal(Color.green, green.lightComponent.color);
         Assert.Equal(20, green.lightComponent.intensity);
+        var miss = Obj("Rock", tag: "Miss").AddComponent<Collider>();
+        miss.transform.position = new Vector3(0, -0.6f, -0.6f);
+        Engine.Step();
+        miss.transform.position = new Vector3(0, -50, 0);
+        Engine.Step();
+        Assert.Equal(Color.green, green.lightComponent.color);
         shark.transform.position = new Vector3(50, 0, 0);
         Engine.Step();
         Assert.Equal(Color.yellow, green.lightComponent.color);
