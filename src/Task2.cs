@@ -155,7 +155,7 @@ public class Task2 : MonoBehaviour
                     // straight away.
                     if (counting == 0)
                     {
-                        StartCoroutine(waitABit());
+                        if (rulesShowing == null) rulesShowing = StartCoroutine(waitABit());
                     }
                     else
                     {
@@ -191,9 +191,10 @@ public class Task2 : MonoBehaviour
         }
     }
     int counting = 0;
+    Coroutine rulesShowing;
     /// <summary>
-    /// Keeps the rules on screen for 8 seconds. Until counting goes up, Update may start this
-    /// coroutine again on later frames.
+    /// Keeps the rules on screen for 8 seconds, then shows the quiz. Update starts it once, before
+    /// the first quiz.
     /// </summary>
     IEnumerator waitABit()
     {

@@ -329,11 +329,14 @@ public class Task2Tests : EngineTest
             player.transform.position = shark.transform.position + new Vector3(0, 0, 5);
             Engine.Step();
             Assert.True(task.help.gameObject.activeSelf);
+            Assert.False(quiz.gameObject.activeSelf);
+            string logged = freed > 0 ? Log() : null;
             Engine.Press(KeyCode.JoystickButton1);
             Engine.Step();
+            if (freed > 0) Assert.Equal(logged, Log());
             Assert.True(shark.transform.Find("TrashCamera").gameObject.activeSelf);
             Assert.False(task.main.gameObject.activeSelf);
-            Engine.Run(freed == 0 ? 17f : 0.5f);
+            Engine.Run(freed == 0 ? 8.1f : 0.5f);
             Assert.True(quiz.gameObject.activeSelf);
             if (freed == 1) Answer(quiz, false);
             for (int i = 0; i < 3; i++) Answer(quiz, true);
