@@ -29,6 +29,8 @@ public abstract class EngineTest : System.IDisposable
     protected static T Add<T>(string name, GameObject parent = null, bool active = true) where T : Component, new() =>
         Obj(name, parent, active).AddComponent<T>();
 
+    protected static Camera MainCamera() => Obj("Main Camera", tag: "MainCamera").AddComponent<Camera>();
+
     protected static void Near(Vector3 expected, Vector3 actual) =>
         Assert.True(Vector3.Distance(expected, actual) < 0.01f, $"expected {expected}, got {actual}");
 

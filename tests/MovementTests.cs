@@ -10,12 +10,6 @@ public class MovementTests : EngineTest
 
     public MovementTests() { pad = InputSystem.AddDevice<Gamepad>(); }
 
-    static Camera MainCamera()
-    {
-        var camera = Obj("Main Camera", tag: "MainCamera").AddComponent<Camera>();
-        return camera;
-    }
-
     [Fact]
     public void LeftStickMovesThePlayerInvertedAtFullSpeedUnlessACanvasShows()
     {

@@ -48,9 +48,8 @@ public class OpeningTests : EngineTest
     static Quiz BuildQuiz<T>(string intro = "Hi") where T : MonoBehaviour, new()
     {
         var q = new Quiz();
-        var camera = Obj("Main Camera", tag: "MainCamera");
-        camera.AddComponent<Camera>();
-        q.voice = camera.AddComponent<AudioSource>();
+        var camera = MainCamera();
+        q.voice = camera.gameObject.AddComponent<AudioSource>();
         q.avatar = Obj("Avatar").AddComponent<Animator>();
         q.fade = Add<Canvas>("Fade", active: false);
         q.initial = Add<Canvas>("Intro");
@@ -71,7 +70,7 @@ public class OpeningTests : EngineTest
         s.questions = new[] { "Q1", "Q2" };
         s.question_display = Add<TMP_Text>("Display", q.perception.gameObject);
         s.audios = q.clips; s.anim = q.anim; s.waving = new RuntimeAnimatorController("wave");
-        s.mainCamera = camera.GetComponent<Camera>();
+        s.mainCamera = camera;
         s.question = q.question; s.answer1 = q.answer1; s.answer2 = Add<TMP_Text>("Answer2", q.initial.gameObject);
         s.afterQuestionary = new[] { "P1", "Yes", "No", "P2", "Ok", "No" };
         s.lastCanvas = q.last; s.lastCanvasText = Add<TMP_Text>("Bye", q.last.gameObject);

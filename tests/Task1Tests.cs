@@ -12,7 +12,7 @@ public class Task1Tests : EngineTest
 
     public Task1Tests()
     {
-        main = Obj("Main Camera", tag: "MainCamera").AddComponent<Camera>();
+        main = MainCamera();
         prompt = Add<Canvas>("Prompt");
         congrats = Add<Canvas>("Congrats", active: false);
         tryAgain = Add<Canvas>("Try again", active: false);

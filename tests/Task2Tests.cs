@@ -255,7 +255,7 @@ public class Task2Tests : EngineTest
         var marker = Add<RadarObjectMovement>("Radar marker", Obj("Markers", radar));
         marker.gameObject.AddComponent<SpriteRenderer>();
         marker.objectToFollow = shark.transform.Find("Net").gameObject;
-        var quiz = Task2On(radar, Obj("Diver-Player"), Obj("Main Camera", tag: "MainCamera").AddComponent<Camera>());
+        var quiz = Task2On(radar, Obj("Diver-Player"), MainCamera());
         var task = radar.GetComponent<Task2>();
         radar.SetActive(true);
         Engine.Step();
@@ -285,7 +285,7 @@ public class Task2Tests : EngineTest
     [Fact]
     public void NearBoatTask2AndQuizFreeThreeSharksAndWriteTheResultsRow()
     {
-        Obj("Main Camera", tag: "MainCamera").AddComponent<Camera>();
+        MainCamera();
         var player = Obj("Diver-Player");
         var near = Add<NearBoat>("Near boat");
         near.endCanvas = Add<Canvas>("End task 1", active: false);
