@@ -44,11 +44,11 @@ public class QnA : MonoBehaviour
     /// Starting name for the per-player answer log; CreateText moves on to the next free numbered
     /// file.
     /// </summary>
-    string firstpath = Application.dataPath + "/TextFiles/Task2/Task2Quiz/Task2Quiz_0.txt";
+    string firstpath;
     /// <summary>
     /// Read by Task2, which appends the time taken to the row this script writes.
     /// </summary>
-    public string path = Application.dataPath + "/TextFiles/Task2/Task2_Results.csv";
+    public string path;
 
     int userIdfirst = 1;
     int counter = 0;
@@ -98,6 +98,8 @@ public class QnA : MonoBehaviour
 
     void Start()
     {
+        firstpath = Application.dataPath + "/TextFiles/Task2/Task2Quiz/Task2Quiz_0.txt";
+        path = Application.dataPath + "/TextFiles/Task2/Task2_Results.csv";
         script_obj = radar.GetComponent<Task2>();
         // Shuffles the questions before the first one is shown, moving each pair of answers along
         // with its question.

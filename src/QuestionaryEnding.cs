@@ -34,7 +34,7 @@ public class QuestionaryEnding : MonoBehaviour
     /// Built from Application.dataPath, so the CSV lives under the project or player data folder
     /// and the TextFiles/EndScene directory must already exist for the writer to open it.
     /// </summary>
-    private string path = Application.dataPath + "/TextFiles/EndScene/EndSceneAnswers.csv";
+    private string path;
     private bool waitForCondition = false;
     public string sceneToLoad;
     public GameObject animatorCanvas;
@@ -58,6 +58,7 @@ public class QuestionaryEnding : MonoBehaviour
     
     void Start()
     {   
+        path = Application.dataPath + "/TextFiles/EndScene/EndSceneAnswers.csv";
         animator = animationObject.GetComponent<Animator>();
         animCanvas = animatorCanvas.GetComponent<Animator>();
         src = mainCamera.GetComponent<AudioSource>();

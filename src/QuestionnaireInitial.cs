@@ -13,7 +13,7 @@ using JetBrains.Annotations;
 /// </summary>
 public class QuestionnaireInitial : MonoBehaviour
 {
-    private string path = Application.dataPath + "/TextFiles/InitialQuiz/InitialSceneAnswers.csv";
+    private string path;
     List<string> myList = new List<string>();
 
     public Canvas perception;
@@ -51,6 +51,7 @@ public class QuestionnaireInitial : MonoBehaviour
 
     void Start()
     {
+        path = Application.dataPath + "/TextFiles/InitialQuiz/InitialSceneAnswers.csv";
         animator = animationObject.GetComponent<Animator>();
         animCanvas = animatorCanvas.GetComponent<Animator>();
 

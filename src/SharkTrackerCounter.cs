@@ -72,15 +72,15 @@ public class SharkTrackerCounter : MonoBehaviour
     public TMP_Text funfacts;
         public Canvas funcanvas;
     /// <summary>
-    /// Built in a field initializer, so it is evaluated when the component is created; the
-    /// TextFiles/Task1 folder must already exist or the writer throws.
+    /// Set in Start; the TextFiles/Task1 folder must already exist or the writer throws.
     /// </summary>
-    private string path = Application.dataPath + "/TextFiles/Task1/Task1_Results.csv";
+    private string path;
 
     private int userId;
     private int additional;
     void Start()
     {
+        path = Application.dataPath + "/TextFiles/Task1/Task1_Results.csv";
         initialTime = DateTime.Now;
         UpdateCounters();
         blacktiptext.text = "Tubarão de Pontas Pretas";

@@ -21,7 +21,7 @@ public class Task2 : MonoBehaviour
     GameObject trashCamera;
     public bool changed = false;
     public Canvas qna;
-    string path = Application.dataPath + "/TextFiles/Task2/Task2_Results.csv";
+    string path;
     bool quiz_done = false;
     QnA value ;
     public Canvas counter;
@@ -33,6 +33,7 @@ public class Task2 : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
+        path = Application.dataPath + "/TextFiles/Task2/Task2_Results.csv";
         initialTime = System.DateTime.Now;
         value = qna.GetComponent<QnA>();
         // Find all GameObjects with the "Shark" tag

@@ -53,8 +53,15 @@ namespace UnityEngine
 
     public static class Application
     {
-        /// <summary>Settable; defaults to the Assets folder under the current directory.</summary>
-        public static string dataPath { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "Assets");
+        static string path = Path.Combine(Directory.GetCurrentDirectory(), "Assets");
+        internal static bool constructing;
+        /// <summary>Settable; defaults to the Assets folder under the current directory. As in the engine,
+        /// reading it while a component is constructed (in a field initializer) throws.</summary>
+        public static string dataPath
+        {
+            get => constructing ? throw new InvalidOperationException("Application.dataPath may not be read while a component is constructed; read it in Awake or Start.") : path;
+            set => path = value;
+        }
         /// <summary>Whether the game asked to quit.</summary>
         public static bool quitRequested { get; internal set; }
         public static void Quit() { quitRequested = true; Debug.Log("Application.Quit"); }

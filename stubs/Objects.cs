@@ -56,7 +56,10 @@ namespace UnityEngine
             foreach (RequireComponent r in typeof(T).GetCustomAttributes(typeof(RequireComponent), true))
                 if (!components.Any(c => r.type.IsInstanceOfType(c)))
                     AddComponent((Component)Activator.CreateInstance(r.type));
-            return (T)AddComponent(new T());
+            T component;
+            Application.constructing = true;
+            try { component = new T(); } finally { Application.constructing = false; }
+            return (T)AddComponent(component);
         }
 
         Component AddComponent(Component c)
