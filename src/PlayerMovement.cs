@@ -22,7 +22,7 @@ public class PlayerMovement : MonoBehaviour
     {
         if (!canvasToCheck.gameObject.activeSelf && !congrats.gameObject.activeSelf)
         {
-            Vector2 movementInput = UnityEngine.InputSystem.Gamepad.current.leftStick.ReadValue(); //not enabled in OCULUS
+            Vector2 movementInput = UnityEngine.InputSystem.Gamepad.current?.leftStick.ReadValue() ?? Vector2.zero; //not enabled in OCULUS
             // Stick input is inverted, so pushing up moves along negative local Z.
             movementInput = -1 * movementInput;
 

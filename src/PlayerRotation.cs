@@ -18,7 +18,7 @@ public class PlayerRotation : MonoBehaviour
         if (!canvasToCheck.gameObject.activeSelf)
         {
             // Get rotation input from Input System
-            Vector2 rotationInput = UnityEngine.InputSystem.Gamepad.current.rightStick.ReadValue(); //not enabled in OCULUS
+            Vector2 rotationInput = UnityEngine.InputSystem.Gamepad.current?.rightStick.ReadValue() ?? Vector2.zero; //not enabled in OCULUS
 
             // Call the function to rotate the player based on rotation input
             RotatePlayer(rotationInput);

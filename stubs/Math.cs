@@ -7,6 +7,7 @@ namespace UnityEngine
     {
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
+        public static Vector2 zero => new Vector2(0, 0);
         public static Vector2 operator *(Vector2 v, float f) => new Vector2(v.x * f, v.y * f);
         public static Vector2 operator *(float f, Vector2 v) => v * f;
         public static Vector2 operator -(Vector2 v) => new Vector2(-v.x, -v.y);

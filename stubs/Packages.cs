@@ -96,6 +96,8 @@ namespace UnityEngine.InputSystem
             return device;
         }
 
+        public static void RemoveDevice(Gamepad device) => Gamepad.devices.Remove(device);
+
         internal static void Clear() => Gamepad.devices.Clear();
     }
 }

@@ -26,6 +26,9 @@ public class MovementTests : EngineTest
             Assert.Equal(new Vector3(0, 0, -5), player.transform.position);
             canvas.gameObject.SetActive(false);
         }
+        InputSystem.RemoveDevice(pad);
+        Engine.Step();
+        Assert.Equal(new Vector3(0, 0, -5), player.transform.position);
     }
 
     [Fact]
@@ -43,6 +46,10 @@ public class MovementTests : EngineTest
         Near(new Vector3(0, 90, 0), player.cameraRadar.transform.eulerAngles);
         player.canvasToCheck.gameObject.SetActive(true);
         Engine.Run(1f);
+        Near(new Vector3(45, 90, 0), player.transform.eulerAngles);
+        player.canvasToCheck.gameObject.SetActive(false);
+        InputSystem.RemoveDevice(pad);
+        Engine.Step();
         Near(new Vector3(45, 90, 0), player.transform.eulerAngles);
     }
 
