@@ -95,6 +95,8 @@ public class QnA : MonoBehaviour
     private int shark1 = 0, shark2 = 0, shark3 = 0;
 
     bool user = false;
+    // Set from a confirmed answer until ChangeColorAfterDelay moves on, so a press in between is not scored.
+    bool answered;
 
     void Start()
     {
@@ -122,7 +124,7 @@ public class QnA : MonoBehaviour
     {
         // Button 1 confirms the selected option. Each branch logs the answer, colours the panel
         // and plays a sound.
-        if (Input.GetKeyDown(KeyCode.JoystickButton1))
+        if (Input.GetKeyDown(KeyCode.JoystickButton1) && !answered)
         {
           
             if (panelCounter == 0)
@@ -283,6 +285,7 @@ public class QnA : MonoBehaviour
             // The colour reset and the move to the next question happen one second later, so the
             // green or red feedback stays visible.
             StartCoroutine(ChangeColorAfterDelay());
+            answered = true;
             
             p = script_obj.fishNetOrHook;
             // The net or hook fades as the streak grows: a streak of 0 gives alpha 1, then 1 gives
@@ -354,6 +357,7 @@ public class QnA : MonoBehaviour
     {
 
         yield return new WaitForSeconds(1f);
+        answered = false;
         // Uses the panel that was last answered, as stored in the panelImage field by Update.
         panelImage.color = originalColor;
         if (right_c_answers == 3)

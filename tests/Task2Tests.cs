@@ -44,8 +44,8 @@ public class Task2Tests : EngineTest
 
     static Image Panel(TMP_Text answer) => answer.transform.parent.Find("On").Find("Panel").GetComponent<Image>();
 
-    /// <summary>Picks the right or a wrong option with the shoulder buttons, confirms it and waits for the next question.</summary>
-    static string Answer(QnA q, bool right)
+    /// <summary>Picks the right or a wrong option with the shoulder buttons, confirms it (twice: again a frame later) and waits for the next question.</summary>
+    static string Answer(QnA q, bool right, bool twice = false)
     {
         bool firstIsRight = q.answer1.text == Right[q.firstquestionary.text];
         bool wantFirst = firstIsRight == right;
@@ -59,6 +59,7 @@ public class Task2Tests : EngineTest
         Engine.Press(KeyCode.JoystickButton1);
         Engine.Step();
         Assert.Equal(right ? Color.green : Color.red, Panel(chosen).color);
+        if (twice) { Engine.Press(KeyCode.JoystickButton1); Engine.Step(); }
         Engine.Run(1.1f);
         return text;
     }
@@ -107,7 +108,7 @@ public class Task2Tests : EngineTest
         float[] alphas = { 0.7f, 0.3f };
         for (int i = 0; i < 2; i++)
         {
-            Answer(quiz, true);
+            Answer(quiz, true, twice: i == 0);
             Assert.Equal(alphas[i], mesh.material.color.a, 3);
             Assert.Equal(Color.white, Panel(quiz.answer1).color);
         }
