@@ -120,7 +120,8 @@ public class QuestionaryEnding : MonoBehaviour
                 RuntimeAnimatorController rac = anim[c_anim];
                 animator.runtimeAnimatorController = rac;
                 Check_Animator_Increment();  
-
+                // One press is one step: after the last answer the follow-ups wait for the next press.
+                return;
             }
             if (initial.gameObject.activeSelf && !questions_asked){
                 // Either key leaves the intro screen; the first question is typed from counter,

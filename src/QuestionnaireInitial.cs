@@ -110,6 +110,8 @@ public class QuestionnaireInitial : MonoBehaviour
                 RuntimeAnimatorController backToNormal = anim[c_anim];
                 animator.runtimeAnimatorController = backToNormal;
                 Check_Animator_Increment();
+                // One press is one step: after the last answer the follow-ups wait for the next press.
+                return;
             }
 
 
@@ -145,6 +147,7 @@ public class QuestionnaireInitial : MonoBehaviour
 
                     Check_Animator_Increment();
                     Invoke("WaitBeforeTurning", 5f);
+                    finished = false;
                 }
 
             }

@@ -80,15 +80,16 @@ public class OpeningTests : EngineTest
         return q;
     }
 
-    // Intro, "Sim" to Q1, "Não" to Q2 (button 5 moves the highlight back), then the two follow-ups.
+    // Intro, "Sim" to Q1, "Não" to Q2 (button 5 moves the highlight back), its closing step, then the two follow-ups.
     static void Answer(Quiz q, KeyCode ok)
     {
         Engine.Run(1.5f);
-        foreach (KeyCode key in new[] { ok, KeyCode.JoystickButton4, ok, KeyCode.JoystickButton5, ok, ok })
+        foreach (KeyCode key in new[] { ok, KeyCode.JoystickButton4, ok, KeyCode.JoystickButton5, ok, ok, ok })
         {
             Engine.Press(key);
             Engine.Run(0.5f);
         }
+        Assert.False(q.last.gameObject.activeSelf);
     }
 
     [Fact]
