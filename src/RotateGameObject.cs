@@ -16,8 +16,9 @@ public class RotateGameObject : MonoBehaviour
     void FixedUpdate()
     {
         if(local){
-            // Local mode spins only about the object's own up axis and uses only rot_speed_x.
-            transform.RotateAroundLocal(transform.up, Time.fixedDeltaTime * rot_speed_x);
+            // Local mode spins only about the object's own up axis (local space, so Vector3.up) and
+            // uses only rot_speed_x, which RotateAroundLocal takes in radians.
+            transform.RotateAroundLocal(Vector3.up, Time.fixedDeltaTime * rot_speed_x);
         }
         else{
             // World mode uses all three speeds, scaled by the fixed timestep.

@@ -27,9 +27,15 @@ public class SceneryTests : EngineTest
         var local = Add<RotateGameObject>("Local");
         local.local = true;
         local.rot_speed_x = 1f;
+        var tilted = Add<RotateGameObject>("Tilted");
+        tilted.local = true;
+        tilted.rot_speed_x = 1f;
+        tilted.transform.rotation = Quaternion.Euler(90, 0, 0);
         var world = Add<RotateGameObject>("World");
         world.rot_speed_x = 10f;
         Engine.Run(1f);
+        Near(new Vector3(0, 0, 1), tilted.transform.up);
+        Assert.Equal(57.3f, Quaternion.Angle(Quaternion.Euler(90, 0, 0), tilted.transform.rotation), 0);
         Assert.Equal(57.3f, local.transform.eulerAngles.y, 0);
         Assert.Equal(0f, local.transform.eulerAngles.x, 1);
         Assert.Equal(10f, world.transform.eulerAngles.x, 1);
