@@ -12,6 +12,7 @@ public class ChangeScene : MonoBehaviour
     public Canvas canvas;
 
     private bool waitForCondition = false;
+    private Coroutine waiting;
 
 
     void Start()
@@ -27,8 +28,8 @@ public class ChangeScene : MonoBehaviour
     {
 
         if(check_Active.gameObject.activeSelf){ 
-            
-            StartCoroutine(WaitFor());
+            // Started once; the canvas stays active for the whole wait.
+            if (waiting == null) waiting = StartCoroutine(WaitFor());
         }
     }
 

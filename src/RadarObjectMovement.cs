@@ -32,7 +32,7 @@ public class RadarObjectMovement : MonoBehaviour
             initialY = gameObject.transform.position.y;
             spriteRenderer = gameObject.GetComponent<SpriteRenderer>();
             // Trash markers start fully transparent green, hidden until Update recolours them.
-            if (objectToFollow.CompareTag("Trash"))
+            if (objectToFollow != null && objectToFollow.CompareTag("Trash"))
             {
                 newColor = spriteRenderer.color;
                 newColor = Color.green;
@@ -73,8 +73,7 @@ public class RadarObjectMovement : MonoBehaviour
         }
 
       
-        // Uses objectToFollow without a null check; the null guard above covers only the move.
-        if( objectToFollow.CompareTag("Trash"))
+        if(objectToFollow != null && objectToFollow.CompareTag("Trash"))
         {
             // Loop through each child Transform of the followed object's parent
             bool contains = false;

@@ -38,6 +38,7 @@ public class TrackAShark : MonoBehaviour
 
     public GameObject trash;
     private bool skip;
+    private Coroutine switching;
     public GameObject skipped;
     void Start()
     {
@@ -71,7 +72,8 @@ public class TrackAShark : MonoBehaviour
         {
 
             congratulationCanvas.gameObject.SetActive(true);
-            StartCoroutine(WaitBeforeSwitchCamera());
+            // Started once, while the caught branch runs each frame until the camera holder is gone.
+            if (switching == null) switching = StartCoroutine(WaitBeforeSwitchCamera());
 
         }
 

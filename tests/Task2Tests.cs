@@ -200,6 +200,8 @@ public class Task2Tests : EngineTest
         hidden.gameObject.SetActive(true);
         Engine.Step();
         Assert.Equal(0f, hidden.GetComponent<SpriteRenderer>().color.a);
+        Add<RadarObjectMovement>("Unassigned").gameObject.AddComponent<SpriteRenderer>();
+        Engine.Run(0.1f);
     }
 
     [Fact]
