@@ -74,7 +74,7 @@ public class QnA : MonoBehaviour
     /// </summary>
     int sharkCounter = 1;
     public GameObject radar;
-    Task2 script_obj;
+    Task2 task2;
 
     public AudioSource missSound;
     public AudioClip[] motivationalSounds;
@@ -91,7 +91,7 @@ public class QnA : MonoBehaviour
     /// </summary>
     int right_c_answers = 0, wrong_answers = 0;
     public bool done;
-    Transform p;
+    Transform netOrHook;
     private int shark1 = 0, shark2 = 0, shark3 = 0;
 
     bool user = false;
@@ -102,15 +102,15 @@ public class QnA : MonoBehaviour
     {
         firstpath = Application.dataPath + "/TextFiles/Task2/Task2Quiz/Task2Quiz_0.txt";
         path = Application.dataPath + "/TextFiles/Task2/Task2_Results.csv";
-        script_obj = radar.GetComponent<Task2>();
+        task2 = radar.GetComponent<Task2>();
         // Shuffles the questions before the first one is shown, moving each pair of answers along
         // with its question.
         ShuffleCounter(questions, answers);
         ChangeQuestion();
 
         parentPanel = answer1.transform.parent.gameObject;
-        // This local hides the panelImage field; it is only used to record the panel's starting
-        // colour.
+        // This local hides the parentPanelImage field; it is only used to record the panel's
+        // starting colour.
         Image parentPanelImage = parentPanel.transform.Find("On").Find("Panel").GetComponent<Image>();
 
         originalColor = parentPanelImage.color;
@@ -287,14 +287,14 @@ public class QnA : MonoBehaviour
             StartCoroutine(ChangeColorAfterDelay());
             answered = true;
             
-            p = script_obj.fishNetOrHook;
+            netOrHook = task2.fishNetOrHook;
             // The net or hook fades as the streak grows: a streak of 0 gives alpha 1, then 1 gives
             // 0.7, 2 gives 0.3 and 3 gives 0. A wrong answer makes it opaque again.
-            var x = 0f; if (right_c_answers == 0) { x = 1; }
-            if (right_c_answers == 1) { x = 0.7f; }
-            if (right_c_answers == 2) { x = 0.3f; }
-            if (right_c_answers == 3) { x = 0f; }
-            AdjustTransparencyRecursive(p, x);
+            var alpha = 0f; if (right_c_answers == 0) { alpha = 1; }
+            if (right_c_answers == 1) { alpha = 0.7f; }
+            if (right_c_answers == 2) { alpha = 0.3f; }
+            if (right_c_answers == 3) { alpha = 0f; }
+            AdjustTransparencyRecursive(netOrHook, alpha);
         }
 
         // The highlight objects are synced every frame, so they follow panelCounter, including the
@@ -382,7 +382,7 @@ public class QnA : MonoBehaviour
             
             done = true;
             // Lets Task2 look for the next closest shark instead of holding the trash camera.
-            script_obj.changed = false;
+            task2.changed = false;
             sharkCounter++;
             right_c_answers = 0;
             wrong_answers = 0;

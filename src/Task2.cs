@@ -23,7 +23,7 @@ public class Task2 : MonoBehaviour
     public Canvas qna;
     string path;
     bool quiz_done = false;
-    QnA value ;
+    QnA quiz;
     public Canvas counter;
     public Canvas endtaskPanel;
 
@@ -35,18 +35,18 @@ public class Task2 : MonoBehaviour
     {
         path = Application.dataPath + "/TextFiles/Task2/Task2_Results.csv";
         initialTime = System.DateTime.Now;
-        value = qna.GetComponent<QnA>();
+        quiz = qna.GetComponent<QnA>();
         // Find all GameObjects with the "Shark" tag
-        GameObject[] shark = GameObject.FindGameObjectsWithTag("Shark");
-        foreach (GameObject trash in shark)
+        GameObject[] sharks = GameObject.FindGameObjectsWithTag("Shark");
+        foreach (GameObject shark in sharks)
         {
-            GameObject trashChild = FindChildWithTag(trash, "Trash");
+            GameObject trashChild = FindChildWithTag(shark, "Trash");
             if (trashChild != null) //gameobject null
             {
                 // Trash named with "Sketchfab" is not counted as a shark to free.
                 if (trashChild.activeSelf && !trashChild.name.Contains("Sketchfab"))
                 {
-                    sharksWithTrash.Add(trash);
+                    sharksWithTrash.Add(shark);
                 }
             }
 
@@ -63,7 +63,7 @@ public class Task2 : MonoBehaviour
         {
             // QnA sets done when a shark is freed. This frame finishes freeing it and resets done
             // so it runs only once per shark.
-            quiz_done = value.done;
+            quiz_done = quiz.done;
             if (quiz_done)
             {
                 foreach (Transform child2 in transform)
@@ -87,32 +87,32 @@ public class Task2 : MonoBehaviour
                 main.gameObject.SetActive(true);
                 trashCamera.gameObject.SetActive(false);
                 //Torch change
-                foreach (Transform torch in closestShark.transform)
+                foreach (Transform part in closestShark.transform)
                 {
 
 
-                    if (torch.name.Contains("TrackingDevice"))
+                    if (part.name.Contains("TrackingDevice"))
                     {
-                        foreach (Transform to in torch)
+                        foreach (Transform devicePart in part)
                         {
 
-                            Light huh = to.gameObject.GetComponent<Light>();
-                            if (huh != null)
+                            Light light = devicePart.gameObject.GetComponent<Light>();
+                            if (light != null)
                             {
-                                huh.color = Color.green;
+                                light.color = Color.green;
                             }
 
                         }
 
 
                     }
-                    if (torch.CompareTag("Trash"))
+                    if (part.CompareTag("Trash"))
                     {
-                        torch.gameObject.SetActive(false);
+                        part.gameObject.SetActive(false);
                     }
 
                 }
-                value.done = false;
+                quiz.done = false;
                 RemoveGameObjectFromList(sharksWithTrash, closestShark);
             }
             else
@@ -270,7 +270,7 @@ public class Task2 : MonoBehaviour
     void CreateCSV(TimeSpan time)
     {
         // Uses the same path as QnA so the time completes the row QnA left open.
-        path = value.path;
+        path = quiz.path;
         using (StreamWriter sw = new StreamWriter(path, append: true,Encoding.UTF8))
         {
             //write in rows
