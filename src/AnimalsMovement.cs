@@ -65,9 +65,7 @@ public class AnimalsMovement : MonoBehaviour
         // Initialize bounds with the first bounding plane's bounds
         Collider firstCollider = boundingPlanes[0].GetComponent<Collider>();
         
-        // The first assignment is replaced on the next line; both bounds start from the first
-        // plane's collider.
-        minBounds = maxBounds = firstCollider.bounds.min;
+        minBounds = firstCollider.bounds.min;
 
         maxBounds = firstCollider.bounds.max;
 

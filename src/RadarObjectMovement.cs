@@ -15,8 +15,8 @@ public class RadarObjectMovement : MonoBehaviour
 
     //Used to get the Color of the object, and set it back after disapearing by the trash
     SpriteRenderer spriteRenderer;
-    Color green_fulla;
-    Color red_fulla;
+    Color opaqueGreen;
+    Color opaqueRed;
     Color newColor;
 
     //Bool to track when Object has camera
@@ -34,22 +34,18 @@ public class RadarObjectMovement : MonoBehaviour
             // Trash markers start fully transparent green, hidden until Update recolours them.
             if (objectToFollow != null && objectToFollow.CompareTag("Trash"))
             {
-                newColor = spriteRenderer.color;
                 newColor = Color.green;
                 newColor.a = 0f;
                 spriteRenderer.color = newColor;
             }
 
             //Fills the green color (it changes later for planes)
-            green_fulla= spriteRenderer.color;
-            // Only the colour constants matter; the renderer reads just before are overwritten.
-            green_fulla = Color.green;
-            green_fulla.a = 1f;
+            opaqueGreen = Color.green;
+            opaqueGreen.a = 1f;
 
             // Fills the red color (it changes later for planes)
-            red_fulla =spriteRenderer.color;
-            red_fulla=Color.red;
-            red_fulla.a=1f;
+            opaqueRed=Color.red;
+            opaqueRed.a=1f;
         }
         
         
@@ -93,17 +89,17 @@ public class RadarObjectMovement : MonoBehaviour
             }
 
             // Does the coloring thing
-            if (contains == false && isChoosen==false && spriteRenderer.color!=green_fulla)
+            if (contains == false && isChoosen==false && spriteRenderer.color!=opaqueGreen)
             {
-                spriteRenderer.color = green_fulla;
+                spriteRenderer.color = opaqueGreen;
             }
-            if(contains == false && isChoosen == true && spriteRenderer.color!=red_fulla)
+            if(contains == false && isChoosen == true && spriteRenderer.color!=opaqueRed)
             {
-                spriteRenderer.color = red_fulla;
+                spriteRenderer.color = opaqueRed;
             }
-            if (quiz_Done==true && spriteRenderer.color != green_fulla)
+            if (quiz_Done==true && spriteRenderer.color != opaqueGreen)
             {
-                spriteRenderer.color = green_fulla;
+                spriteRenderer.color = opaqueGreen;
             }
           
         }
