@@ -65,10 +65,10 @@ public class SharkTrackerCounter : MonoBehaviour
         public string[] blacktipfacts;
         public string[] whalesharkfacts;
         public string[] bronzesharkfacts;
-    private int h_c;
-    private int bt_c;
-    private int w_c;
-    private int b_c;
+    private int hammerheadFactIndex;
+    private int blackTipFactIndex;
+    private int whaleSharkFactIndex;
+    private int bronzeSharkFactIndex;
     public TMP_Text funfacts;
         public Canvas funcanvas;
     /// <summary>
@@ -95,10 +95,10 @@ public class SharkTrackerCounter : MonoBehaviour
         var r = new System.Random();
         // Random start index into each fact list; an empty array gives 0, and indexing it then
         // throws.
-        h_c = r.Next(0, hammerheadfacts.Length);
-        bt_c = r.Next(0, blacktipfacts.Length);
-        w_c = r.Next(0,whalesharkfacts.Length);
-        b_c = r.Next(0,bronzesharkfacts.Length);
+        hammerheadFactIndex = r.Next(0, hammerheadfacts.Length);
+        blackTipFactIndex = r.Next(0, blacktipfacts.Length);
+        whaleSharkFactIndex = r.Next(0,whalesharkfacts.Length);
+        bronzeSharkFactIndex = r.Next(0,bronzesharkfacts.Length);
     }
 
     void Update()
@@ -116,34 +116,34 @@ public class SharkTrackerCounter : MonoBehaviour
                 if (HammerheadCounter != prevHammerheadCounter)
                 {
                    // Fires on any change, including a drop when a tracker is lost.
-                   funfacts.text="Sabias que: \n" + hammerheadfacts[h_c];
+                   funfacts.text="Sabias que: \n" + hammerheadfacts[hammerheadFactIndex];
                    // Wraps the index: after the last fact it goes to -1 and the increment brings
                    // it to 0.
-                   if(h_c == hammerheadfacts.Length - 1) h_c = -1;
-                   h_c++;
+                   if(hammerheadFactIndex == hammerheadfacts.Length - 1) hammerheadFactIndex = -1;
+                   hammerheadFactIndex++;
                        // Several species changing in one frame each queue ShowCanvas, but only the
                        // last fact text remains.
                        Invoke("ShowCanvas", 1);
                }
                 if (BlackTipCounter != prevBlackTipCounter)
                 {
-                   funfacts.text="Sabias que: \n" + blacktipfacts[bt_c];
-                   if(bt_c == blacktipfacts.Length - 1) bt_c = -1;
-                   bt_c++;
+                   funfacts.text="Sabias que: \n" + blacktipfacts[blackTipFactIndex];
+                   if(blackTipFactIndex == blacktipfacts.Length - 1) blackTipFactIndex = -1;
+                   blackTipFactIndex++;
                        Invoke("ShowCanvas", 1);
                }
                 if (WhaleSharkCounter != prevWhaleSharkCounter)
                 {
-                   funfacts.text="Sabias que: \n" + whalesharkfacts[w_c];
-                   if(w_c == whalesharkfacts.Length - 1) w_c = -1;
-                   w_c++;
+                   funfacts.text="Sabias que: \n" + whalesharkfacts[whaleSharkFactIndex];
+                   if(whaleSharkFactIndex == whalesharkfacts.Length - 1) whaleSharkFactIndex = -1;
+                   whaleSharkFactIndex++;
                        Invoke("ShowCanvas", 1);
                }
                 if (BronzeSharkCounter != prevBronzeSharkCounter)
                 {
-                   funfacts.text="Sabias que: \n" + bronzesharkfacts[b_c];
-                   if(b_c == bronzesharkfacts.Length - 1) b_c = -1;
-                   b_c++;
+                   funfacts.text="Sabias que: \n" + bronzesharkfacts[bronzeSharkFactIndex];
+                   if(bronzeSharkFactIndex == bronzesharkfacts.Length - 1) bronzeSharkFactIndex = -1;
+                   bronzeSharkFactIndex++;
                        Invoke("ShowCanvas", 1);
                }
                
