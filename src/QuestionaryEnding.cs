@@ -43,8 +43,8 @@ public class QuestionaryEnding : MonoBehaviour
     private Animator animator;
     public TMP_Text lastCanvasText;
     public RuntimeAnimatorController waving;
-    private int c = 0;
-    private int c_anim = 0;
+    private int clipIndex = 0;
+    private int controllerIndex = 0;
     private string fulltext;
     private string saver;
     /// <summary>
@@ -53,7 +53,7 @@ public class QuestionaryEnding : MonoBehaviour
     /// </summary>
     private bool running = false;
     private bool clicked;
-    private List<string> myList = new List<string>();
+    private List<string> answers = new List<string>();
     
     
     void Start()
@@ -69,7 +69,7 @@ public class QuestionaryEnding : MonoBehaviour
         perception.gameObject.SetActive(false);
         initial.gameObject.SetActive(true);
         secondCounter = 0;
-        StartCoroutine(WaitAndDoSomething());
+        StartCoroutine(PlayIntroClip());
 
     }
 
@@ -91,7 +91,7 @@ public class QuestionaryEnding : MonoBehaviour
                 // The answer stored is the text of the first TMP_Text under the marker's parent,
                 // so each marker must share a parent with its option label.
                 TMP_Text textMeshPro = active.transform.parent.transform.GetComponentInChildren<TMP_Text>(); // get the text mesh pro variable
-                myList.Add(textMeshPro.text);
+                answers.Add(textMeshPro.text);
                 counter++;
 
                 if (counter < questions.Length){
@@ -102,22 +102,22 @@ public class QuestionaryEnding : MonoBehaviour
                 else{
 
                     questions_asked = true;
-                    CreateCSV(questions, myList);
+                    CreateCSV(questions, answers);
                     perception.gameObject.SetActive(false);
                     initial.gameObject.SetActive(true);
                 }
 
-                // c advances on every voiced step with no wrap, so audios needs one clip per
-                // voiced step: the intro, each question, the close of the questionnaire and each
-                // follow-up screen.
-                src.clip = audios[c];
+                // clipIndex advances on every voiced step with no wrap, so audios needs one clip
+                // per voiced step: the intro, each question, the close of the questionnaire and
+                // each follow-up screen.
+                src.clip = audios[clipIndex];
                 src.Play();
-                c++;
+                clipIndex++;
                 
 
                 // Unlike audios, the animator controllers cycle through anim and wrap back to the
                 // first.
-                RuntimeAnimatorController rac = anim[c_anim];
+                RuntimeAnimatorController rac = anim[controllerIndex];
                 animator.runtimeAnimatorController = rac;
                 Check_Animator_Increment();  
                 // One press is one step: after the last answer the follow-ups wait for the next press.
@@ -132,11 +132,11 @@ public class QuestionaryEnding : MonoBehaviour
                     perception.gameObject.SetActive(true);
                     StartCoroutine(TypeText(question_display, questions[counter])); 
 
-                    src.clip = audios[c];
+                    src.clip = audios[clipIndex];
                     src.Play();
-                    c++;
+                    clipIndex++;
 
-                    RuntimeAnimatorController rac = anim[c_anim];
+                    RuntimeAnimatorController rac = anim[controllerIndex];
                     animator.runtimeAnimatorController = rac;
                     Check_Animator_Increment();
 
@@ -146,7 +146,7 @@ public class QuestionaryEnding : MonoBehaviour
             if (finished){
                 if (Input.GetKeyDown(KeyCode.Keypad0) || Input.GetKeyDown(KeyCode.Keypad1)){
 
-                    src.clip = audios[c];
+                    src.clip = audios[clipIndex];
                     src.Stop();
                     lastCanvas.gameObject.SetActive(true);
                     initial.gameObject.SetActive(false);
@@ -176,11 +176,11 @@ public class QuestionaryEnding : MonoBehaviour
                     // does nothing more.
                     secondCounter = secondCounter + 3;
 
-                    src.clip = audios[c];
+                    src.clip = audios[clipIndex];
                     src.Play();
-                    c++;
+                    clipIndex++;
 
-                    RuntimeAnimatorController rac = anim[c_anim];
+                    RuntimeAnimatorController rac = anim[controllerIndex];
                     animator.runtimeAnimatorController = rac;
                     Check_Animator_Increment();
                 }
@@ -195,12 +195,12 @@ public class QuestionaryEnding : MonoBehaviour
     }
 
     /// <summary>
-    /// Cycles c_anim over 0..anim.Length-1, e.g. with 3 controllers: 0,1,2,0.
+    /// Cycles controllerIndex over 0..anim.Length-1, e.g. with 3 controllers: 0,1,2,0.
     /// </summary>
     private void Check_Animator_Increment(){
-        c_anim++;
-        if (c_anim > anim.Length - 1){
-            c_anim = 0;
+        controllerIndex++;
+        if (controllerIndex > anim.Length - 1){
+            controllerIndex = 0;
         }
     }
 
@@ -216,15 +216,15 @@ public class QuestionaryEnding : MonoBehaviour
                 writer.Write("ID,");
                 
                 int counter = 0;
-                foreach (string answer in questionary)
+                foreach (string column in questionary)
                 {   
                     // Values are joined with commas and not quoted, so a question or answer
                     // containing a comma shifts the columns.
                     if (questionary.Length-1 != counter){
-                        writer.Write(answer+",");
+                        writer.Write(column+",");
                     }
                     else{
-                        writer.Write(answer);
+                        writer.Write(column);
                     }
                     counter++;
                 }
@@ -279,14 +279,14 @@ public class QuestionaryEnding : MonoBehaviour
         return lastLine;
     }
 
-    private IEnumerator WaitAndDoSomething()
+    private IEnumerator PlayIntroClip()
     {
         yield return new WaitForSeconds(1f);
         
         
-        src.clip = audios[c];
+        src.clip = audios[clipIndex];
         src.Play();
-        c++;
+        clipIndex++;
 
 
     }

@@ -14,7 +14,7 @@ using JetBrains.Annotations;
 public class QuestionnaireInitial : MonoBehaviour
 {
     private string path;
-    List<string> myList = new List<string>();
+    List<string> answers = new List<string>();
 
     public Canvas perception;
     public Canvas initial;
@@ -65,7 +65,7 @@ public class QuestionnaireInitial : MonoBehaviour
         // waitForCondition.
         StartCoroutine(LoadSceneAndWait());
 
-        StartCoroutine(WaitAndDoSomething());
+        StartCoroutine(PlayIntroClip());
     }
     void Update()
     {
@@ -86,8 +86,8 @@ public class QuestionnaireInitial : MonoBehaviour
                         active = activated[i];
                     }
                 }
-                var array_answers = active.transform.parent.transform.GetComponentInChildren<TMP_Text>();
-                myList.Add(array_answers.text);
+                var answerText = active.transform.parent.transform.GetComponentInChildren<TMP_Text>();
+                answers.Add(answerText.text);
                 counter++;
                 if (counter < questions.Length)
                 {
@@ -97,17 +97,17 @@ public class QuestionnaireInitial : MonoBehaviour
                 else
                 {
                     questions_asked = true;
-                    CreateCSV(questions, myList);
+                    CreateCSV(questions, answers);
                     perception.gameObject.SetActive(false);
                     initial.gameObject.SetActive(true);
 
                 }
               // Every step plays the next clip in order, so audios needs one clip per narrated
-              // step, counting the clip from WaitAndDoSomething.
-              src.clip = audios[c];
+              // step, counting the clip from PlayIntroClip.
+              src.clip = audios[clipIndex];
                 src.Play();
-                c++;
-                RuntimeAnimatorController backToNormal = anim[c_anim];
+                clipIndex++;
+                RuntimeAnimatorController backToNormal = anim[controllerIndex];
                 animator.runtimeAnimatorController = backToNormal;
                 Check_Animator_Increment();
                 // One press is one step: after the last answer the follow-ups wait for the next press.
@@ -124,10 +124,10 @@ public class QuestionnaireInitial : MonoBehaviour
                     initial.gameObject.SetActive(false);
                     perception.gameObject.SetActive(true);
                     StartCoroutine(TypeText(question_display, questions[counter]));
-                    src.clip = audios[c];
+                    src.clip = audios[clipIndex];
                     src.Play();
-                    c++;
-                    RuntimeAnimatorController backToNormal = anim[c_anim];
+                    clipIndex++;
+                    RuntimeAnimatorController backToNormal = anim[controllerIndex];
                     animator.runtimeAnimatorController = backToNormal;
                     Check_Animator_Increment();
 
@@ -141,9 +141,9 @@ public class QuestionnaireInitial : MonoBehaviour
                     StartCoroutine(TypeText(lastCanvasText, saver));
                     initial.gameObject.SetActive(false);
                     animator.runtimeAnimatorController = waving;
-                    src.clip = audios[c];
+                    src.clip = audios[clipIndex];
                     src.Play();
-                    c++;
+                    clipIndex++;
 
                     Check_Animator_Increment();
                     Invoke("WaitBeforeTurning", 5f);
@@ -166,10 +166,10 @@ public class QuestionnaireInitial : MonoBehaviour
                         finished = true;
                     }
                     secondCounter = secondCounter + 3;
-                    src.clip = audios[c];
+                    src.clip = audios[clipIndex];
                     src.Play();
-                    c++;
-                    RuntimeAnimatorController backToNormal = anim[c_anim];
+                    clipIndex++;
+                    RuntimeAnimatorController backToNormal = anim[controllerIndex];
                     animator.runtimeAnimatorController = backToNormal;
                     Check_Animator_Increment();
                 }
@@ -189,13 +189,13 @@ public class QuestionnaireInitial : MonoBehaviour
     /// </summary>
     void Check_Animator_Increment()
     {
-        if(c_anim < anim.Length -1)
+        if(controllerIndex < anim.Length -1)
         {
-            c_anim++;
+            controllerIndex++;
         }
         else
         {
-            c_anim = 0;
+            controllerIndex = 0;
         }
     }
     /// <summary>
@@ -214,17 +214,16 @@ public class QuestionnaireInitial : MonoBehaviour
                 // Write the header 
                 sw.Write("ID,");
                 var counter_h = 0;
-                foreach (var innerList in questionary)
+                foreach (var column in questionary)
                 {
 
-                    // Iterate over each string in the inner list
                     if (questionary.Length - 1 != counter_h)
                     {
-                        sw.Write(innerList + ",");
+                        sw.Write(column + ",");
                     }
                     else
                     {
-                        sw.Write(innerList); //so that no commas are left
+                        sw.Write(column); //so that no commas are left
                     }
 
                     counter_h++;
@@ -248,16 +247,15 @@ public class QuestionnaireInitial : MonoBehaviour
             sw.Write(string.Format("{0},", userId));
             var counter_k = 0;
 
-            foreach (var innerList in lista)
+            foreach (var answer in lista)
             {
-                // Iterate over each string in the inner list
                 if (lista.Count - 1 != counter_k)
                 {
-                    sw.Write(innerList + ",");
+                    sw.Write(answer + ",");
                 }
                 else
                 {
-                    sw.Write(innerList);
+                    sw.Write(answer);
                 }
 
                 counter_k++;
@@ -286,13 +284,13 @@ public class QuestionnaireInitial : MonoBehaviour
         return lastLine;
     }
 
-    IEnumerator WaitAndDoSomething()
+    IEnumerator PlayIntroClip()
     {
         // Wait for 1 second
         yield return new WaitForSeconds(1f);
-        src.clip = audios[c];
+        src.clip = audios[clipIndex];
         src.Play();
-        c++;
+        clipIndex++;
 
 
     }
@@ -341,7 +339,7 @@ public class QuestionnaireInitial : MonoBehaviour
 
 
     public RuntimeAnimatorController waving;
-    int c = 0, c_anim = 0;
+    int clipIndex = 0, controllerIndex = 0;
     string fulltext;
     string saver;
     bool running = false;
