@@ -58,9 +58,9 @@ public class FinishGame : MonoBehaviour
      { 
         canvas.gameObject.SetActive(true);
         animCanvas.Play("FadeIn");
-        Invoke("ChangeScene", 5f);
+        Invoke("QuitGame", 5f);
      }
-     private void ChangeScene() {
+     private void QuitGame() {
         // Application.Quit has no effect in the Editor.
         Application.Quit();
      }

@@ -30,7 +30,7 @@ public class ObjectCloseEnough : MonoBehaviour
     /// Latches true once endTask is active and is never cleared, so the distance checks stop for
     /// good.
     /// </summary>
-    private bool showned;
+    private bool taskEnded;
     
     void Start()
     {
@@ -40,7 +40,7 @@ public class ObjectCloseEnough : MonoBehaviour
     void Update()
     {
         #region Check if it's the First Time
-        if (!showned) //if ends do nothing
+        if (!taskEnded) //if ends do nothing
         {
             // Runs before the camera check so the latch sets even while another camera is in use.
             CheckIfEnd();
@@ -184,7 +184,7 @@ public class ObjectCloseEnough : MonoBehaviour
     {
         if (endTask.gameObject.activeSelf==true)
         {
-            showned = true;
+            taskEnded = true;
         }
     }
 }
