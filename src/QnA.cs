@@ -86,15 +86,15 @@ public class QnA : MonoBehaviour
     Color originalColor;
 
     /// <summary>
-    /// right_c_answers is a streak that goes back to 0 on any wrong answer, and it also sets how
-    /// transparent the net or hook is.
+    /// correctStreak counts right answers in a row and goes back to 0 on any wrong one; it also sets
+    /// how transparent the net or hook is.
     /// </summary>
-    int right_c_answers = 0, wrong_answers = 0;
+    int correctStreak = 0, wrong_answers = 0;
     public bool done;
     Transform netOrHook;
     private int shark1 = 0, shark2 = 0, shark3 = 0;
 
-    bool user = false;
+    bool logFileChosen = false;
     // Set from a confirmed answer until ChangeColorAfterDelay moves on, so a press in between is not scored.
     bool answered;
 
@@ -145,7 +145,7 @@ public class QnA : MonoBehaviour
                         panelImage.color = Color.green;
                         correctSound.Play();
                       
-                        right_c_answers++;
+                        correctStreak++;
                     }
                     else
                     {
@@ -155,7 +155,7 @@ public class QnA : MonoBehaviour
                         panelImage.color = Color.red;
                         StartCoroutine(PlaySound());
                         wrong_answers++;
-                        right_c_answers = 0;
+                        correctStreak = 0;
                     }
                 }
                 if (version == 2)
@@ -167,7 +167,7 @@ public class QnA : MonoBehaviour
 
                         correctSound.Play();
                         panelImage.color = Color.green;
-                        right_c_answers++;
+                        correctStreak++;
                     }
                     else
                     {
@@ -178,7 +178,7 @@ public class QnA : MonoBehaviour
                         panelImage.color = Color.red;
                         wrong_answers++;
 
-                        right_c_answers = 0;
+                        correctStreak = 0;
                     }
 
                 }
@@ -191,7 +191,7 @@ public class QnA : MonoBehaviour
                         panelImage.color = Color.green;
                         correctSound.Play();
                       
-                        right_c_answers++;
+                        correctStreak++;
                     }
                     else
                     {
@@ -200,7 +200,7 @@ public class QnA : MonoBehaviour
                         panelImage.color = Color.red;
                         StartCoroutine(PlaySound());
                         wrong_answers++;
-                        right_c_answers = 0;
+                        correctStreak = 0;
                     }
                 }
             }
@@ -218,7 +218,7 @@ public class QnA : MonoBehaviour
                         CreateText(firstquestionary.text,answer2.text,true);
                         correctSound.Play();
                         panelImage.color = Color.green;
-                        right_c_answers++;
+                        correctStreak++;
                     }
                     else
                     {
@@ -229,7 +229,7 @@ public class QnA : MonoBehaviour
 
                         panelImage.color = Color.red;
                         wrong_answers++;
-                        right_c_answers = 0;
+                        correctStreak = 0;
 
                     }
 
@@ -244,7 +244,7 @@ public class QnA : MonoBehaviour
                         correctSound.Play();
                         panelImage.color = Color.green;
                        
-                        right_c_answers++;
+                        correctStreak++;
                     }
                     else
                     {
@@ -253,7 +253,7 @@ public class QnA : MonoBehaviour
                         panelImage.color = Color.red;
                         StartCoroutine(PlaySound());
                         wrong_answers++;
-                        right_c_answers = 0;
+                        correctStreak = 0;
                     }
                 }
                 if (version == 3)
@@ -264,7 +264,7 @@ public class QnA : MonoBehaviour
 
                         correctSound.Play();
                         panelImage.color = Color.green;                      
-                        right_c_answers++;
+                        correctStreak++;
                     }
                     else
                     {
@@ -272,7 +272,7 @@ public class QnA : MonoBehaviour
                         StartCoroutine(PlaySound());
                         panelImage.color = Color.red;
                         wrong_answers++;
-                        right_c_answers = 0;
+                        correctStreak = 0;
                     }
                 }
             }
@@ -290,10 +290,10 @@ public class QnA : MonoBehaviour
             netOrHook = task2.fishNetOrHook;
             // The net or hook fades as the streak grows: a streak of 0 gives alpha 1, then 1 gives
             // 0.7, 2 gives 0.3 and 3 gives 0. A wrong answer makes it opaque again.
-            var alpha = 0f; if (right_c_answers == 0) { alpha = 1; }
-            if (right_c_answers == 1) { alpha = 0.7f; }
-            if (right_c_answers == 2) { alpha = 0.3f; }
-            if (right_c_answers == 3) { alpha = 0f; }
+            var alpha = 0f; if (correctStreak == 0) { alpha = 1; }
+            if (correctStreak == 1) { alpha = 0.7f; }
+            if (correctStreak == 2) { alpha = 0.3f; }
+            if (correctStreak == 3) { alpha = 0f; }
             AdjustTransparencyRecursive(netOrHook, alpha);
         }
 
@@ -360,7 +360,7 @@ public class QnA : MonoBehaviour
         answered = false;
         // Uses the panel that was last answered, as stored in the panelImage field by Update.
         panelImage.color = originalColor;
-        if (right_c_answers == 3)
+        if (correctStreak == 3)
         {
           
             // Hiding the quiz and setting done hands control back to Task2, which marks the shark
@@ -384,7 +384,7 @@ public class QnA : MonoBehaviour
             // Lets Task2 look for the next closest shark instead of holding the trash camera.
             task2.changed = false;
             sharkCounter++;
-            right_c_answers = 0;
+            correctStreak = 0;
             wrong_answers = 0;
         }
         else
@@ -541,7 +541,7 @@ public class QnA : MonoBehaviour
     /// </summary>
     void CreateText(string question, string answer, bool correct_wrong)
     {
-        while(user==false)
+        while(logFileChosen==false)
         {
             // The Task2Quiz folder has to exist already; File.WriteAllText does not create
             // folders.
@@ -550,7 +550,7 @@ public class QnA : MonoBehaviour
               
                 File.WriteAllText(firstpath, "Question / Answer / Correct \n\n");
 
-                user = true;
+                logFileChosen = true;
             }
             else
             {
@@ -559,7 +559,7 @@ public class QnA : MonoBehaviour
                 firstpath = Application.dataPath + "/TextFiles/Task2/Task2Quiz/Task2Quiz_" + userIdfirst.ToString() + ".txt";
             }
         }
-        if(user == true)
+        if(logFileChosen == true)
         {
             string text = question + " / " + answer + " / " + correct_wrong.ToString() + "\n" + "////////////////////////// \n";
             File.AppendAllText(firstpath, text);
